@@ -1,0 +1,7 @@
+namespace Eldenia.Bugle.Agent.Commands
+{
+    public interface ICommand
+    {
+        void Execute();
+    }
+}
