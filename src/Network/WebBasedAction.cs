@@ -68,6 +68,10 @@ namespace Eldenia.Bugle.Agent.Network
                 {
                     this.Error = error;
                 }
+                finally
+                {
+                    httpResponse.Close();
+                }
             }
 
             return response;
