@@ -33,8 +33,12 @@ namespace Eldenia.Bugle.Agent.Network
 
         public void SendAsync(IPAddress address)
         {
+            // Echo requests on a raw socket, so that a router's Time Exceeded is read as well; made
+            // here, so that the caller gets the error where this machine does not allow it.
+            var socket = new Socket(AddressFamily.InterNetwork, SocketType.Raw, ProtocolType.Icmp);
+
             aborted = false;
-            new Thread(() => Trace(address)) { IsBackground = true, Name = "Trace Route" }.Start();
+            new Thread(() => Trace(socket, address)) { IsBackground = true, Name = "Trace Route" }.Start();
         }
 
         public void Abort()
@@ -42,13 +46,12 @@ namespace Eldenia.Bugle.Agent.Network
             aborted = true;
         }
 
-        private void Trace(IPAddress address)
+        private void Trace(Socket socket, IPAddress address)
         {
             bool reached = false;
             ushort sequence = 0;
 
-            // Echo requests on a raw socket, so that a router's Time Exceeded is read as well.
-            using (var socket = new Socket(AddressFamily.InterNetwork, SocketType.Raw, ProtocolType.Icmp))
+            using (socket)
             {
                 socket.Bind(new IPEndPoint(IPAddress.Any, 0));
 
