@@ -39,9 +39,10 @@ namespace Eldenia.Bugle.Agent.Commands
         {
             IPHostEntry current = HostEntryFactory.Create(Settings.Default.StunServer.Address);
             IPHostEntry stun = HostEntryFactory.Create(this.stun.Address);
+            int currentPort = Settings.Default.StunServer.Port;
 
             Settings.Default.StunServer = this.stun;
-            this.DoReply("Default STUN server changed from {0}:{1} to {2}:{3}.", current.GetNiceHostName(), Settings.Default.StunServer.Port, stun.GetNiceHostName(), this.stun.Port);
+            this.DoReply("Default STUN server changed from {0}:{1} to {2}:{3}.", current.GetNiceHostName(), currentPort, stun.GetNiceHostName(), this.stun.Port);
         }
     }
 }

@@ -39,7 +39,7 @@ namespace Eldenia.Bugle.Agent.Tests
         [Fact]
         public void GetStun_GivesTheServerThatSetStunSet()
         {
-            Agent.Reply("set stun 127.0.0.1:3479");
+            Assert.Matches(@":3478 to .*127\.0\.0\.1\]?:3479\.$", Agent.Reply("set stun 127.0.0.1:3479"));
             Assert.Matches(@"127\.0\.0\.1\]?:3479$", Agent.Reply("get stun"));
             Agent.Reply("set stun 127.0.0.1");
 
