@@ -49,9 +49,10 @@ namespace Eldenia.Bugle.Agent.Tests
         [Theory]
         [InlineData("", "/admin/resync HTTP")]
         [InlineData(" http://127.0.0.1/a.xml", "/admin/resync?http://127.0.0.1:80/a.xml HTTP")]
-        [InlineData(" /b.xml", "/admin/resync?https://127.0.0.1:80/b.xml HTTP")]
-        [InlineData(" debugoff", "/admin/resync?https://127.0.0.1:80/debugoff.xml HTTP")]
-        [InlineData(" debugon", "/admin/resync?https://127.0.0.1:80/debugon.xml?syslog=@self HTTP")]
+        [InlineData(" /b.xml", "/admin/resync?https://127.0.0.1/b.xml HTTP")]
+        [InlineData(" 127.0.0.1:8080/c.xml", "/admin/resync?https://127.0.0.1:8080/c.xml HTTP")]
+        [InlineData(" debugoff", "/admin/resync?https://127.0.0.1/debugoff.xml HTTP")]
+        [InlineData(" debugon", "/admin/resync?https://127.0.0.1/debugon.xml?syslog=@self HTTP")]
         public void Resync_RequestsTheResyncUrlWithItsPath(string path, string expected)
         {
             expected = expected.Replace("@self", NetworkInformation.GetSelfAddress().ToString());

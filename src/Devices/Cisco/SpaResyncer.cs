@@ -96,6 +96,11 @@ namespace Eldenia.Bugle.Agent.Devices.Cisco
             if (builder.Scheme != Uri.UriSchemeHttps
                 && !path.StartsWith(builder.Scheme))
             {
+                // http's default port 80 is dropped, so https uses its own
+                if (builder.Uri.IsDefaultPort)
+                {
+                    builder.Port = -1;
+                }
                 builder.Scheme = Uri.UriSchemeHttps;
             }
 
