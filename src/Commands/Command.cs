@@ -50,7 +50,7 @@ namespace Eldenia.Bugle.Agent.Commands
 
         protected void DoReply(string format, params object[] args)
         {
-            string reply = string.Format(format, (object[])args);
+            string reply = string.Format(format, args);
             OnReply(reply);
         }
 

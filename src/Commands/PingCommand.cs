@@ -55,8 +55,6 @@ namespace Eldenia.Bugle.Agent.Commands
 
         private void OnPingCompleted(object sender, PingCompletedEventArgs e)
         {
-            var ping = (Networking.Ping)sender;
-
             statistics.UpdateWith(e.Reply);
 
             if (e.Reply.Status == IPStatus.Success)
@@ -192,7 +190,7 @@ namespace Eldenia.Bugle.Agent.Commands
             {
                 var sb = new StringBuilder();
 
-                sb.AppendFormat("{0}/{1} ({3}% loss)", Sent, Received, Lost, 100.0 - (((double)Received / (double)Sent) * 100.0));
+                sb.AppendFormat("{0}/{1} ({3}% loss)", Sent, Received, Lost, 100.0 - (((double)Received / Sent) * 100.0));
 
                 if ((Minimum != long.MaxValue) && (Maximun != long.MinValue))
                 {

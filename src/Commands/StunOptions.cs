@@ -14,7 +14,7 @@ namespace Eldenia.Bugle.Agent.Commands
         {
             if (this.PortNumber != 0)
             {
-                Throw.IfOutOfRange("port", this.PortNumber, (int)IPEndPoint.MinPort, (int)IPEndPoint.MaxPort);
+                Throw.IfOutOfRange("port", this.PortNumber, IPEndPoint.MinPort, IPEndPoint.MaxPort);
             }
 
             return new StunCommand(this);

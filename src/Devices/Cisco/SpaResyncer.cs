@@ -30,8 +30,7 @@ namespace Eldenia.Bugle.Agent.Devices.Cisco
 
         protected override string DoWebAction(bool firstPass)
         {
-            string turl = BuildResyncUrl();
-            return ExecuteGetRequest(turl);
+            return ExecuteGetRequest(BuildResyncUrl());
         }
 
         /// <summary>
