@@ -149,10 +149,10 @@ namespace Eldenia.Bugle.Agent.Commands
             public Statistics()
             {
                 Minimum = long.MaxValue;
-                Maximun = long.MinValue;
+                Maximum = long.MinValue;
             }
 
-            public long Avarage
+            public long Average
             {
                 get { return Received != 0 ? total / Received : 0L; }
             }
@@ -162,7 +162,7 @@ namespace Eldenia.Bugle.Agent.Commands
                 get { return Sent - Received; }
             }
 
-            public long Maximun
+            public long Maximum
             {
                 get;
                 private set;
@@ -192,9 +192,9 @@ namespace Eldenia.Bugle.Agent.Commands
 
                 sb.AppendFormat("{0}/{1} ({3}% loss)", Sent, Received, Lost, 100.0 - (((double)Received / Sent) * 100.0));
 
-                if ((Minimum != long.MaxValue) && (Maximun != long.MinValue))
+                if ((Minimum != long.MaxValue) && (Maximum != long.MinValue))
                 {
-                    sb.AppendFormat(" RTT min={0}ms/max={1}ms/avg={2}ms", Minimum, Maximun, Avarage);
+                    sb.AppendFormat(" RTT min={0}ms/max={1}ms/avg={2}ms", Minimum, Maximum, Average);
                 }
 
                 return sb.ToString();
@@ -214,7 +214,7 @@ namespace Eldenia.Bugle.Agent.Commands
                     total += reply.RoundtripTime;
 
                     Minimum = Math.Min(Minimum, reply.RoundtripTime);
-                    Maximun = Math.Max(Maximun, reply.RoundtripTime);
+                    Maximum = Math.Max(Maximum, reply.RoundtripTime);
                 }
             }
         }

@@ -88,7 +88,7 @@ namespace Eldenia.Bugle.Agent.Commands
                 return;
             }
 
-            var ipmacAddreses = IPNetTable.GetLocalEntries().Union(IPNetTable.GetArpEntries()).ToList();
+            var ipmacAddresses = IPNetTable.GetLocalEntries().Union(IPNetTable.GetArpEntries()).ToList();
             var sb = new StringBuilder();
 
             foreach (var address in httpEnabledAddresses)
@@ -97,7 +97,7 @@ namespace Eldenia.Bugle.Agent.Commands
                 sb.AppendFormat("{0,-15}", address);
                 sb.Append("   ");
 
-                var ipmac = ipmacAddreses.FirstOrDefault(e => e.Address.Equals(address));
+                var ipmac = ipmacAddresses.FirstOrDefault(e => e.Address.Equals(address));
 
                 if (ipmac == null)
                 {

@@ -56,9 +56,9 @@ namespace Eldenia.Bugle.Agent.Devices.Cisco
                 throw fetcher.Error;
             }
 
-            XmlNode prulenode = fetcher.SpaConfig.SelectSingleNode("//Profile_Rule");
+            XmlNode profileRuleNode = fetcher.SpaConfig.SelectSingleNode("//Profile_Rule");
 
-            string rule = prulenode.InnerText.Trim();
+            string rule = profileRuleNode.InnerText.Trim();
 
             if (!rule.StartsWith("http://", StringComparison.OrdinalIgnoreCase)
                 && !rule.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
@@ -66,16 +66,16 @@ namespace Eldenia.Bugle.Agent.Devices.Cisco
                 rule = "https://" + rule;
             }
 
-            Uri prule = new Uri(rule);
-            return prule.GetLeftPart(UriPartial.Authority);
+            Uri profileRule = new Uri(rule);
+            return profileRule.GetLeftPart(UriPartial.Authority);
         }
 
         private string BuildResyncUrl()
         {
-            string turl = string.Format(Properties.Settings.Default.UrlResyncT, Address);
+            string resyncUrl = string.Format(Properties.Settings.Default.UrlResyncT, Address);
             if (String.IsNullOrEmpty(path))
             {
-                return turl;
+                return resyncUrl;
             }
 
             UriBuilder builder;
@@ -120,7 +120,7 @@ namespace Eldenia.Bugle.Agent.Devices.Cisco
                 builder.Query = builder.Query.Replace("@self", address.ToString()).Substring(1);
             }
 
-            return string.Concat(turl, "?", builder.ToString());
+            return string.Concat(resyncUrl, "?", builder.ToString());
         }
 
     }
